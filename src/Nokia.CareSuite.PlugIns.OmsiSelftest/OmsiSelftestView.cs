@@ -7,7 +7,7 @@ using Nokia.CareSuite.ProductAdaptation;
 using Nokia.CareSuite.Reporting.ActionReporting;
 using Nokia.Omsi.Module.v20;
 using Nokia.RD.PlugIn.Attributes;
-using Properties = Nokia.CareSuite.PlugIns.OmsiSelftest.Properties.Resources;
+using Resources = Nokia.CareSuite.PlugIns.OmsiSelftest.Properties.Resources;
 
 namespace Nokia.CareSuite.PlugIns.OmsiSelftest
 {
@@ -15,7 +15,7 @@ namespace Nokia.CareSuite.PlugIns.OmsiSelftest
     /// Represents a selftest plugin area and operations on it.
     /// </summary>
     [PlugIn]
-    [Feature("Selftest", typeof(Properties), "Feature_DisplayName", "Selftest")]
+    [Feature("Selftest", typeof(Resources), "Feature_DisplayName", "Selftest")]
     [FeatureImplementation("OMSI")]
     public sealed class OmsiSelftestView : UI.Controls.PlugInArea, IOmsiSelftestView, IActivatable
     {
@@ -37,7 +37,7 @@ namespace Nokia.CareSuite.PlugIns.OmsiSelftest
         public OmsiSelftestView(IOmsi omsi, IActionReporting actionReporting)
         {
             InitializeComponent();
-            PlugInName = Properties.Feature_DisplayName;
+            PlugInName = Resources.Feature_DisplayName;
 
             IOmsiSelftestModel omsiSelftestModel = new OmsiSelftestModel(omsi, actionReporting);
 
@@ -59,12 +59,12 @@ namespace Nokia.CareSuite.PlugIns.OmsiSelftest
             if (areSelftestsSupported)
             {
                 selftestButton.Enabled = true;
-                plugInOverview.OverviewText = Properties.SelftestsAvailable;
+                plugInOverview.OverviewText = Resources.SelftestsAvailable;
             }
             else
             {
                 selftestButton.Enabled = false;
-                plugInOverview.OverviewText = Properties.SelftestsNotAvailable;
+                plugInOverview.OverviewText = Resources.SelftestsNotAvailable;
             }
         }
 
@@ -94,8 +94,8 @@ namespace Nokia.CareSuite.PlugIns.OmsiSelftest
                 return;
             }
 
-            passedSelftestsResultsSection.Header.Text = string.Format("{0} {1}", passedSelftestsNames.Count, Properties.SelftestsPassed);
-            failedSelftestsResultsSection.Header.Text = string.Format("{0} {1}", failedSelftestsNames.Count, Properties.SelftestsFailed);
+            passedSelftestsResultsSection.Header.Text = string.Format("{0} {1}", passedSelftestsNames.Count, Resources.SelftestsPassed);
+            failedSelftestsResultsSection.Header.Text = string.Format("{0} {1}", failedSelftestsNames.Count, Resources.SelftestsFailed);
             
             if (failedSelftestsNames.Count > 0)
             {
