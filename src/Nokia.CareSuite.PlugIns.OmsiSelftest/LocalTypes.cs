@@ -16,10 +16,10 @@ namespace Nokia.CareSuite.PlugIns.OmsiSelftest
     {
         public SelfTestProgressChangedEventArgs(int progressPercentage)
         {
-            ProgressPersentage = progressPercentage;
+            ProgressPercentage = progressPercentage;
         }
 
-        public int ProgressPersentage { get; private set; }
+        public int ProgressPercentage { get; private set; }
     }
 
     public sealed class SelfTestsFinishedEventArgs : EventArgs

@@ -78,7 +78,7 @@ namespace Nokia.CareSuite.PlugIns.OmsiSelftest.ProgressDialog
 
         private void HandleSelftestProgressed(object sender, SelfTestProgressChangedEventArgs e)
         {
-            this.view.UpdateProgress(e.ProgressPersentage);
+            this.view.UpdateProgress(e.ProgressPercentage);
         }
 
         #endregion
