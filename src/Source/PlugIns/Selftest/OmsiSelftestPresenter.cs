@@ -3,7 +3,6 @@ namespace Nokia.CareSuite.PlugIns.OmsiSelftest
     using System.Collections.Generic;
 
     using Nokia.CareSuite.Reporting.ActionReporting;
-    using Nokia.Omsi.Module.v20;
 
     /// <summary>
     /// Presenter for the Selftest feature.
@@ -97,8 +96,7 @@ namespace Nokia.CareSuite.PlugIns.OmsiSelftest
 
         internal void HandleSelftestsButtonClicked()
         {
-            PhoneSelfTest phoneSelfTest = this.model.PhoneSelfTest;
-            this.view.ShowProgressDialog(phoneSelfTest);
+            this.view.ShowProgressDialog(this.model.PhoneSelfTest);
         }
 
         private void InformUserAboutPhoneSelftestsSupport(bool areSelftestsSupported)

@@ -72,9 +72,7 @@ namespace Nokia.CareSuite.PlugIns.OmsiSelftest.ProgressDialog
             try
             {
                 PhoneSelfTestResult result = this.phoneSelfTest.EndRun(asyncResult);
-                string s = result.FullResult.InnerXml;
-
-                XmlReader reader = XmlReader.Create(new StringReader(s));
+                XmlReader reader = XmlReader.Create(new StringReader(result.FullResult.InnerXml));
                 var xmlDocument = new XmlDocument();
                 xmlDocument.Load(reader);
                 this.testResults = new List<SelftestInfo>();
@@ -99,7 +97,7 @@ namespace Nokia.CareSuite.PlugIns.OmsiSelftest.ProgressDialog
                         selftestInfo.Name = xmlAttributes[0].InnerText;
 
                         selftestInfo.TestStatus =
-                            xmlDocument.DocumentElement.ChildNodes[i].InnerText.ToLower().Contains("passed")
+                            childNode.InnerText.ToLower().Contains("passed")
                                 ? Status.Passed
                                 : Status.Failed;
 
