@@ -22,7 +22,7 @@ namespace Nokia.CareSuite.PlugIns.OmsiSelftest.Tests
     using Xunit;
 
     /// <summary>
-    /// The Selftest plug-in's jobs, run in the example host's window with the simulated phone;
+    /// The Selftest plug-in's features, run in the example host's window with the simulated phone;
     /// the test takes the reports that the plug-in sends.
     /// </summary>
     public sealed class OmsiSelftestTests : IActionReporting, IDisposable
